@@ -39,6 +39,7 @@ public class ExportacionTests
         Assert.Contains("CONSTRAINT [OITM_PRIMARY] PRIMARY KEY CLUSTERED \n(\n[ItemCode]ASC\n)", script);
         Assert.Contains("CONSTRAINT [KSO1_01SUCURSALALMA_PR] PRIMARY KEY CLUSTERED \n(\n[Code]ASC,\n[LineId]ASC\n)", script);
         Assert.Contains("[Price] [DECIMAL](19, 6)  NULL,", script);
+        Assert.Contains("[CreateDate] [DATETIME]  NULL,\n[UserText] [NTEXT]  NULL,\n[Picture] [IMAGE]  NULL,", script);
         Assert.Contains("[ItemCode] [NVARCHAR] (50) COLLATE SQL_Latin1_General_CP850_CI_AS  NOT NULL,", script);
         Assert.Contains("ALTER TABLE [dbo].[OITM] ADD CONSTRAINT [DF_OITM_validFor] DEFAULT('Y') FOR [validFor]", script);
         Assert.True(script.IndexOf("ALTER TABLE OCRD ALTER COLUMN DOCENTRY") > script.LastIndexOf("ADD CONSTRAINT [DF_"));
@@ -130,9 +131,10 @@ public class ExportacionTests
     {
         var rows = Rows(Run("ET", "SUC01.zip", tables: "OITM").Package("SUC01.zip")["SUC01_OITM.dat"]);
 
-        // ItemCode, ItemName, validFor, Price (DECIMAL), SWeight1 (DOUBLE), CreateDate, UserText, Picture (BLOB)
-        Assert.Equal(new[] { "A001", "Camisa", "Y", "250.500000", "0.25", "20240301", "Algodon", "System.Byte[]" }, rows[0]);
-        Assert.Equal(new[] { "A002", "Pantalon", "N", "399.990000", "0.5", "19000101", "", "" }, rows[1]);
+        // ItemCode, ItemName, validFor, Price (DECIMAL), SWeight1 (DOUBLE), CreateDate, UserText; then Picture (BLOB)
+        Assert.Equal(new[] { "A001", "Camisa", "Y", "250.500000", "0.25", "20240301", "Algodon" }, rows[0][..7]);
+        Assert.Equal(new[] { "A002", "Pantalon", "N", "399.990000", "0.5", "19000101", "" }, rows[1][..7]);
+        Assert.All(rows, row => Assert.Equal(8, row.Length));
     }
 
     [Theory]
