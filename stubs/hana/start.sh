@@ -19,8 +19,6 @@ for _ in $(seq 60); do mariadb-admin ping >/dev/null 2>&1 && break; sleep 1; don
 mariadb < "$here/demo.sql"
 mariadb < "$here/catalog.sql"
 # NDB is the connection's DATABASE: the code reads some company tables unqualified from it.
-mariadb -N -e "SELECT TABLE_NAME FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'SBODEMO'" |
-while read -r t; do
-    mariadb -e "CREATE OR REPLACE VIEW NDB.\"$t\" AS SELECT * FROM SBODEMO.\"$t\""
-done
+mariadb -N -e "SELECT CONCAT('CREATE OR REPLACE VIEW NDB.\"', TABLE_NAME, '\" AS SELECT * FROM SBODEMO.\"', TABLE_NAME, '\";')
+    FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'SBODEMO'" | mariadb
 echo "HANA stand-in ready on 127.0.0.1:3306 (driver HDBODBC, company SBODEMO, user SYSTEM)"

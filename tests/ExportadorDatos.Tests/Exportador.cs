@@ -30,14 +30,12 @@ public sealed class Exportador
     public Exportador Start(string action, string file, string branch = "SUC01", string tables = "",
         string version = "9", string recoveryDate = "")
     {
-        var info = new ProcessStartInfo("xvfb-run") { RedirectStandardOutput = true, RedirectStandardError = true };
+        var info = new ProcessStartInfo("xvfb-run");
         foreach (var arg in new[] { "-a", "mono", Program(), "localhost:30015", "SBODEMO", "SYSTEM", "manager", file,
                      branch, tables, Folder + "/work", Folder + "/log", Folder + "/ftp", "errores.txt",
                      action, version, recoveryDate, "HANA" })
             info.ArgumentList.Add(arg);
         using var process = Process.Start(info)!;
-        process.StandardOutput.ReadToEnd();
-        process.StandardError.ReadToEnd();
         if (!process.WaitForExit(120_000)) throw new TimeoutException("the program did not end");
         return this;
     }
