@@ -128,12 +128,18 @@ namespace RetailOneExportadorDatos
 
             catch (Exception ex1)
             {
-                // Runs only if the constructor succeeded, so a failure while reading the settings
-                // is not logged. Unlike the per-action branches, it does not check that the folder
-                // or file name is non-empty before appending.
-                if (objExportacion != null) File.AppendAllText((objExportacion.RutaFTP + "\\" +
+                // Like the per-action branches, it appends only when the transfer folder and the error
+                // file name are known. Otherwise (for example when Windows Forms can't start, before the
+                // exporter exists) the exception goes to standard error and the exit code is 1.
+                if (objExportacion != null && !string.IsNullOrEmpty(objExportacion.RutaFTP) && !string.IsNullOrEmpty(objExportacion.ArchivoError))
+                    File.AppendAllText((objExportacion.RutaFTP + "\\" +
                                                                objExportacion.ArchivoError), (System.DateTime.Now.ToString("hh:mm:ss")
                                                                     + "\t" + ex1.ToString()));
+                else
+                {
+                    Console.Error.WriteLine(ex1.ToString());
+                    Environment.ExitCode = 1;
+                }
             }
             finally
             {

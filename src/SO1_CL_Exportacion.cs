@@ -300,7 +300,7 @@ namespace RetailOneExportadorDatos
                         if (sVersion == "9")
                         {
 
-                            if (i <= 13)
+                            if (i < Array.IndexOf(splitter, "OITW"))
                                 mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
@@ -312,7 +312,7 @@ namespace RetailOneExportadorDatos
                         else if (sVersion == "2007")
                         {
 
-                            if (i <= 4)
+                            if (i < Array.IndexOf(splitter, "OITW"))
                                 mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
@@ -324,7 +324,7 @@ namespace RetailOneExportadorDatos
                         }
                         else
                         {
-                            if (i <= 6)
+                            if (i < Array.IndexOf(splitter, "OITW"))
                                 mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
@@ -370,7 +370,7 @@ namespace RetailOneExportadorDatos
                                           "                                  WHERE   L.\"Code\" = '" + sSucursal + "'" +
                                           "                                  AND L.\"U_SO1_ACTIVO\" = 'Y')";
                             }
-                            else if (i <= 13)
+                            else if (i < Array.IndexOf(splitter, "OITW"))
                                 mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
                             else
                                 mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
@@ -384,7 +384,7 @@ namespace RetailOneExportadorDatos
                         }
                         else
                         {
-                            if (i <= 6)
+                            if (i < Array.IndexOf(splitter, "OITW"))
                                 mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
                             else
                                 mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
@@ -496,7 +496,7 @@ namespace RetailOneExportadorDatos
                 scrp = new Scripter(Serverinstance);
 
                 scrp.Options.AnsiFile = true;
-                scrp.Options.AppendToFile = true;
+                scrp.Options.AppendToFile = false;
                 scrp.Options.ClusteredIndexes = true;
                 scrp.Options.ContinueScriptingOnError = false;
                 scrp.Options.Default = true;
@@ -585,7 +585,7 @@ namespace RetailOneExportadorDatos
                     Scripter scrp = new Scripter(Serverinstance);
 
                     scrp.Options.AnsiFile = true;
-                    scrp.Options.AppendToFile = true;
+                    scrp.Options.AppendToFile = false;
                     scrp.Options.ClusteredIndexes = true;
                     scrp.Options.ContinueScriptingOnError = false;
                     scrp.Options.Default = true;
@@ -1736,6 +1736,9 @@ namespace RetailOneExportadorDatos
                                         case "Decimal":
                                             file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDecimal(c.GetValue(idxCol)).ToString().Replace(",", ".")) + (iCol != 0 ? "\t*@*\t" : "")); //Tipo Moneda 
                                             break;
+                                        case "Byte[]": //Columnas tipo blob, se envían en blanco (no hay posibilidad de serializarlo a otro tipo)
+                                            file.Write(iCol != 0 ? "\t*@*\t" : "");
+                                            break;
                                         default:
                                             file.Write(c.GetValue(idxCol).ToString() + (iCol != 0 ? "\t*@*\t" : ""));
                                             break;
@@ -1764,6 +1767,7 @@ namespace RetailOneExportadorDatos
                 sBitacora = "";
                 iCol = 0;
                 oDatos = null;
+                if (file != null) file.Close();
                 file = null;
             }
         }
@@ -2250,7 +2254,7 @@ namespace RetailOneExportadorDatos
                                     " -w -t\\t*@*\\t -k -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
                                     sTablas[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + sTabla + "] WHERE "
-                                        + dr["CAMPO_SUCURSAL"].ToString() + " = '" + sSucursal + "' " +
+                                        + string.Format(dr["CAMPO_SUCURSAL"].ToString(), sFechaRecuOper, sSucursal, "[" + sBaseDatos + "]..") + " = '" + sSucursal + "' " +
                                         (dr["FILTRAR_FECHA"].ToString() == "Y" ? "AND " + string.Format(dr["CONSULTA_FECHA"].ToString(), sFechaRecuOper, sSucursal, "[" + sBaseDatos + "]..") : "");
 
                                 }
@@ -3024,7 +3028,7 @@ namespace RetailOneExportadorDatos
 
                     scrp = new Scripter(oServidor);
                     scrp.Options.AnsiFile = true;
-                    scrp.Options.AppendToFile = true;
+                    scrp.Options.AppendToFile = false;
                     scrp.Options.ClusteredIndexes = true;
                     scrp.Options.ContinueScriptingOnError = false;
                     scrp.Options.Default = true;
@@ -3204,7 +3208,7 @@ namespace RetailOneExportadorDatos
                     scrp = new Scripter(Serverinstance);
 
                     scrp.Options.AnsiFile = true;
-                    scrp.Options.AppendToFile = true;
+                    scrp.Options.AppendToFile = false;
                     scrp.Options.ClusteredIndexes = true;
                     scrp.Options.ContinueScriptingOnError = false;
                     scrp.Options.Default = true;
@@ -3416,6 +3420,7 @@ namespace RetailOneExportadorDatos
                                     "SELECT '@" + item + "' TABLA, " +
                                     "       'N' FILTRAR_SUCURSAL, " +
                                     "       '' CAMPO_SUCURSAL " +
+                                    (sTipoServidor.Equals("SQL") ? "" : "FROM DUMMY ") +
                                     "WHERE  '@" + item + "' IN (" + sIn + ") ";
                     }
 
@@ -3467,7 +3472,7 @@ namespace RetailOneExportadorDatos
                                         "\"[" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "]\" out \"" +
                                         sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" +
                                         dr["TABLA"].ToString() +
-                                        ".dat\" -c -t\\t*@*\\t -k -r\\n@*@\\n -U" +
+                                        ".dat\" -w -t\\t*@*\\t -k -r\\n@*@\\n -U" +
                                         sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                                     
                                     sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "]";
@@ -3800,7 +3805,7 @@ namespace RetailOneExportadorDatos
                 scrp = new Scripter(Serverinstance);
 
                 scrp.Options.AnsiFile = true;
-                scrp.Options.AppendToFile = true;
+                scrp.Options.AppendToFile = false;
                 scrp.Options.ClusteredIndexes = true;
                 scrp.Options.ContinueScriptingOnError = false;
                 scrp.Options.Default = true;

@@ -61,9 +61,15 @@ public class ExportacionTests
     [InlineData("9", new[] { "@SO1_01PALABRACLAVE", "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN",
         "OITM", "OBCD", "OUOM", "UGP1", "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" })]
     [InlineData("8.8", new[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" })]
-    public void EESL_PackagesTheVersionsListWithTheWarehouseTablesOfTheBranch(string version, string[] tables)
+    // The company whose list has no ITT1: its warehouse tables stand one place earlier.
+    [InlineData("9", new[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OBCD", "OUOM", "UGP1",
+        "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" }, true)]
+    public void EESL_PackagesTheVersionsListWithTheWarehouseTablesOfTheBranch(string version, string[] tables, bool calzadoFino = false)
     {
-        var package = Run("EESL", "SUC01.zip", version: version).Package("SUC01.zip");
+        if (calzadoFino) Sql("UPDATE SBODEMO.OADM SET CompnyName = 'Manufacturas de Calzado Fino S.A de C.V.'");
+        Dictionary<string, byte[]> package;
+        try { package = Run("EESL", "SUC01.zip", version: version).Package("SUC01.zip"); }
+        finally { if (calzadoFino) Sql("UPDATE SBODEMO.OADM SET CompnyName = 'Demo Retail SA de CV'"); }
 
         Assert.Equal(Sorted(Dats(tables).Append("SUC01_CREATE.sql").Append("SUC01_DROP.sql")), Sorted(package.Keys));
         var warehouseColumn = new Dictionary<string, int> { ["OITW"] = 1, ["OSRQ"] = 3, ["OBTQ"] = 3, ["OBIN"] = 2, ["OBBQ"] = 3, ["OSBQ"] = 4, ["OIBQ"] = 3 };
@@ -131,10 +137,9 @@ public class ExportacionTests
     {
         var rows = Rows(Run("ET", "SUC01.zip", tables: "OITM").Package("SUC01.zip")["SUC01_OITM.dat"]);
 
-        // ItemCode, ItemName, validFor, Price (DECIMAL), SWeight1 (DOUBLE), CreateDate, UserText; then Picture (BLOB)
-        Assert.Equal(new[] { "A001", "Camisa", "Y", "250.500000", "0.25", "20240301", "Algodon" }, rows[0][..7]);
-        Assert.Equal(new[] { "A002", "Pantalon", "N", "399.990000", "0.5", "19000101", "" }, rows[1][..7]);
-        Assert.All(rows, row => Assert.Equal(8, row.Length));
+        // ItemCode, ItemName, validFor, Price (DECIMAL), SWeight1 (DOUBLE), CreateDate, UserText, Picture (BLOB, sent blank)
+        Assert.Equal(new[] { "A001", "Camisa", "Y", "250.500000", "0.25", "20240301", "Algodon", "" }, rows[0]);
+        Assert.Equal(new[] { "A002", "Pantalon", "N", "399.990000", "0.5", "19000101", "", "" }, rows[1]);
     }
 
     [Theory]

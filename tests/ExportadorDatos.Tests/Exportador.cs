@@ -40,6 +40,17 @@ public sealed class Exportador
         return this;
     }
 
+    /// <summary>Runs a statement on the stand-in's server with the mariadb client, as its administrator.</summary>
+    public static void Sql(string statement)
+    {
+        var info = new ProcessStartInfo("mariadb");
+        info.ArgumentList.Add("-e");
+        info.ArgumentList.Add(statement);
+        using var process = Process.Start(info)!;
+        process.WaitForExit();
+        if (process.ExitCode != 0) throw new InvalidOperationException("mariadb failed: " + statement);
+    }
+
     /// <summary>Mono keeps the code's backslashes, so the transfer folder's files stand beside it.</summary>
     public string Transfer(string name) => Path.Combine(Folder, "ftp\\" + name);
 
