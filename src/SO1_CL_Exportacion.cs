@@ -420,24 +420,24 @@ namespace RetailOneExportadorDatos
                         return false;
                 }
 
-                using (ZipFile mdb = new ZipFile())
+                using (ZipFile oPaquete = new ZipFile())
                 {
-                    mdb.Password = "Retail1_Compresion";
-                    mdb.UseZip64WhenSaving = Zip64Option.Always;
+                    oPaquete.Password = "Retail1_Compresion";
+                    oPaquete.UseZip64WhenSaving = Zip64Option.Always;
                     for (i = 0; i < splitter.Length; i++)
                     {
                         if (i.Equals(0))
                         {
-                            mdb.AddFile(sArchivoScriptCreate, "");
-                            mdb.AddFile(sArchivoScriptDrop, "");
+                            oPaquete.AddFile(sArchivoScriptCreate, "");
+                            oPaquete.AddFile(sArchivoScriptDrop, "");
                         }
-                        mdb.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], "");
+                        oPaquete.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], "");
                     }
 
                     if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion))
                         File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
 
-                    mdb.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
+                    oPaquete.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
                 }
 
                 if (File.Exists(sRutaFTP + @"\" + sArchivoExportacion))
@@ -640,17 +640,17 @@ namespace RetailOneExportadorDatos
                 }
                 
                 // Crear archivo de exportación
-                using (ZipFile mdb = new ZipFile())
+                using (ZipFile oPaquete = new ZipFile())
                 {
-                    mdb.Password = "Retail1_Compresion";
-                    mdb.AddFile(sArchivoScriptCreate, "");
-                    mdb.AddFile(sArchivoScriptDrop, "");
-                    mdb.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, "");
+                    oPaquete.Password = "Retail1_Compresion";
+                    oPaquete.AddFile(sArchivoScriptCreate, "");
+                    oPaquete.AddFile(sArchivoScriptDrop, "");
+                    oPaquete.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, "");
 
                     if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion))
                         File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
 
-                    mdb.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
+                    oPaquete.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
                 }
 
                 File.Delete(sArchivoScriptCreate);
@@ -1776,19 +1776,19 @@ namespace RetailOneExportadorDatos
         {
             try
             {
-                using (ZipFile mdb = new ZipFile())
+                using (ZipFile oPaquete = new ZipFile())
                 {
-                    mdb.Password = "Retail1_Compresion";
+                    oPaquete.Password = "Retail1_Compresion";
 
                     foreach (string sArch in sArchivos)
                     {
-                        mdb.AddFile(sArch, "");
+                        oPaquete.AddFile(sArch, "");
                     }
 
                     if (File.Exists(sArchivo))
                         File.Delete(sArchivo);
 
-                    mdb.Save(sArchivo);
+                    oPaquete.Save(sArchivo);
                 }
 
                 // SE ELIMINAN LOS ARCHIVOS TEMPORALES
@@ -3243,23 +3243,23 @@ namespace RetailOneExportadorDatos
                 }
 
                 // Crear archivo de exportación
-                using (ZipFile mdb = new ZipFile())
+                using (ZipFile oPaquete = new ZipFile())
                 {
-                    mdb.Password = "Retail1_Compresion";
+                    oPaquete.Password = "Retail1_Compresion";
                     for (i = 0; i < splitter.Length; i++)
                     {
                         if (i.Equals(0))
                         {
-                            mdb.AddFile(sArchivoScriptCreate, "");
-                            mdb.AddFile(sArchivoScriptDrop, "");
+                            oPaquete.AddFile(sArchivoScriptCreate, "");
+                            oPaquete.AddFile(sArchivoScriptDrop, "");
                         }
-                        mdb.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], "");
+                        oPaquete.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], "");
                     }
 
                     if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion))
                         File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
 
-                    mdb.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
+                    oPaquete.Save(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
                 }
 
                 // Mover archivo a la carpeta necesaria para generar la consulta
