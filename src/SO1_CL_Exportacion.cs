@@ -222,11 +222,11 @@ namespace RetailOneExportadorDatos
 
         public bool ExportarExistencias()
         {
-            string mdbPath, sArchivoScriptCreate, sArchivoScriptDrop;
+            string sComando, sArchivoScriptCreate, sArchivoScriptDrop;
             string[] archivos;
             string[] splitter;
             string sRazonSocial = "";
-            string test = "";
+            string sConsulta = "";
             int i;
 
             try
@@ -295,50 +295,50 @@ namespace RetailOneExportadorDatos
 
                     if (sTipoServidor.Equals("SQL"))
                     {
-                        test = "SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] ";
+                        sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] ";
 
                         if (sVersion == "9")
                         {
 
                             if (i < Array.IndexOf(splitter, "OITW"))
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                test += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
+                                sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
                         }
                         else if (sVersion == "2007")
                         {
 
                             if (i < Array.IndexOf(splitter, "OITW"))
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                test += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
+                                sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
 
                         }
                         else
                         {
                             if (i < Array.IndexOf(splitter, "OITW"))
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                test += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
+                                sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
                         }
 
 
                         // Aqui se exportan los artículos y existencias  
-                        if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], mdbPath, true))
+                        if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sComando, true))
                         {
-							if (!CrearArchivoExportacionHANAOLD(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], test, eTipoServidor.SQL))
+							if (!CrearArchivoExportacionHANAOLD(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sConsulta, eTipoServidor.SQL))
 								return false;
 						}
                     }
@@ -355,25 +355,25 @@ namespace RetailOneExportadorDatos
                                 if (sRazonSocial.Equals("Farma Gana, S.A. de C.V") || sRazonSocial.Equals("SYNERIA SA DE CV") ||
                                     sRazonSocial.Equals("COMERCIALIZADORA PELVAVIK S.A. DE C.V.") || sRazonSocial.Equals("FARMACEUTICA_MX") || sRazonSocial.Equals("LAURA PATRICIA GOMEZ SOTO"))
                                 {
-                                    mdbPath = "SELECT         * FROM           \"" + sBaseDatos + "\"" + ".\"OBTN\" A";
+                                    sComando = "SELECT         * FROM           \"" + sBaseDatos + "\"" + ".\"OBTN\" A";
                                 }
                                 else
                                 {
-                                    mdbPath = "SELECT         * FROM           \"" + sBaseDatos + "\"" + ".\"OBTN\" A";
+                                    sComando = "SELECT         * FROM           \"" + sBaseDatos + "\"" + ".\"OBTN\" A";
                                 }
                             }
                             else if (splitter[i] == "OBTQ")
                             {
-                                mdbPath = "SELECT * FROM       \"" + sBaseDatos + "\".\"OBTQ\" A WHERE      A.\"WhsCode\" IN (" +
+                                sComando = "SELECT * FROM       \"" + sBaseDatos + "\".\"OBTQ\" A WHERE      A.\"WhsCode\" IN (" +
                                           "                                 SELECT  L.\"U_SO1_CODIGOALMACEN\"" +
                                           "                                  FROM    \"" + sBaseDatos + "\".\"@SO1_01SUCURSALALMA\" L" +
                                           "                                  WHERE   L.\"Code\" = '" + sSucursal + "'" +
                                           "                                  AND L.\"U_SO1_ACTIVO\" = 'Y')";
                             }
                             else if (i < Array.IndexOf(splitter, "OITW"))
-                                mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
                             else
-                                mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
                                 " WHERE " + @"""WhsCode""" +
                                 " IN" +
                                 " (" +
@@ -385,9 +385,9 @@ namespace RetailOneExportadorDatos
                         else
                         {
                             if (i < Array.IndexOf(splitter, "OITW"))
-                                mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
                             else
-                                mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
                                 " WHERE " + @"""WhsCode""" +
                                 " IN" +
                                 " (" +
@@ -398,7 +398,7 @@ namespace RetailOneExportadorDatos
                         }
 
 
-                        if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], mdbPath))
+                        if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sComando))
                             return false;
                     }
                 }
@@ -541,31 +541,31 @@ namespace RetailOneExportadorDatos
 
         public bool ExportarExistenciasSucursalMovil()
         {
-            string mdbOitw, mdbPath, sTestconsulta;
+            string sArchivoOITW, sComando, sConsulta;
 
             try
             {
                 if (!Directory.Exists(sRutaServicioWeb + @"\Archivos temporales"))
                     Directory.CreateDirectory(sRutaServicioWeb + @"\Archivos temporales");
 
-                mdbOitw = sSucursal + "_OITW.dat";
+                sArchivoOITW = sSucursal + "_OITW.dat";
 
-                if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw))
-                    File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw);
+                if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW))
+                    File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW);
 
                 string sArchivoScriptCreate = sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_CREATE.sql";
                 string sArchivoScriptDrop = sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_DROP.sql";
 
                 if (sTipoServidor.Equals("SQL"))
                 {
-                    mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[OITW] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_REPLICAREXISTE = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_OITW.dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                    sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[OITW] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_REPLICAREXISTE = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_OITW.dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                    sTestconsulta = "SELECT * FROM [" + sBaseDatos + "]..[OITW] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_REPLICAREXISTE = 'Y' AND CODE = '" + sSucursal + "')";
+                    sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[OITW] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_REPLICAREXISTE = 'Y' AND CODE = '" + sSucursal + "')";
 
                     // Aqui se exportan Existencias sucursales movil
-                    if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, mdbPath, true))
+                    if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW, sComando, true))
                     {
-                        if (!CrearArchivoExportacionHANAOLD(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, sTestconsulta, eTipoServidor.SQL))
+                        if (!CrearArchivoExportacionHANAOLD(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW, sConsulta, eTipoServidor.SQL))
                             return false;
                     }
 
@@ -613,7 +613,7 @@ namespace RetailOneExportadorDatos
                 }
                 else
                 {
-                    mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + "OITW" + "\"" + "" +
+                    sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + "OITW" + "\"" + "" +
                                 " WHERE " + @"""WhsCode""" +
                                 " IN" +
                                 " (" +
@@ -622,7 +622,7 @@ namespace RetailOneExportadorDatos
                                      "WHERE U_SO1_REPLICAREXISTE = 'Y' AND " + @"""Code""" + @" = " + "'" + sSucursal + "'" +
                                 ")";
 
-                    if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, mdbPath))
+                    if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW, sComando))
                         return false;
 
                     string[] TablasAInstalar =
@@ -645,7 +645,7 @@ namespace RetailOneExportadorDatos
                     oPaquete.Password = "Retail1_Compresion";
                     oPaquete.AddFile(sArchivoScriptCreate, "");
                     oPaquete.AddFile(sArchivoScriptDrop, "");
-                    oPaquete.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw, "");
+                    oPaquete.AddFile(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW, "");
 
                     if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion))
                         File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion);
@@ -662,7 +662,7 @@ namespace RetailOneExportadorDatos
 
                 File.Move(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoExportacion, sRutaFTP + @"\" + sArchivoExportacion);
                 
-                File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + mdbOitw);
+                File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + sArchivoOITW);
 
                 return true;
             }
@@ -3108,7 +3108,7 @@ namespace RetailOneExportadorDatos
 
         public bool ExportarReplicaCatalogosSM()
         {
-            string mdbPath, sArchivoScriptCreate, sArchivoScriptDrop, sConsulta;
+            string sComando, sArchivoScriptCreate, sArchivoScriptDrop, sConsulta;
             string[] archivos;
             string[] splitter;
             string idReplicacion = "";
@@ -3160,7 +3160,7 @@ namespace RetailOneExportadorDatos
 
                     if(sTipoServidor.Equals("SQL"))
                     {
-                        mdbPath = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" +
+                        sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" +
                                 sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\"" +
                                             " -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
@@ -3168,7 +3168,7 @@ namespace RetailOneExportadorDatos
 
 
                         // REPLICAR CATALOGOS DE SBO SM
-                        if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], mdbPath, true))
+                        if (!CrearArchivoExportacion(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sComando, true))
                         {
 							if (!CrearArchivoExportacionHANAOLD(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sConsulta, eTipoServidor.SQL))
 								return false;
@@ -3179,8 +3179,8 @@ namespace RetailOneExportadorDatos
                         if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]))
                             File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]);
 
-                        mdbPath = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
-                        if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], mdbPath))
+                        sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                        if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sComando))
                             return false;
                     }
                 }
