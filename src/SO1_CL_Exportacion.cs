@@ -224,7 +224,7 @@ namespace RetailOneExportadorDatos
         {
             string sComando, sArchivoScriptCreate, sArchivoScriptDrop;
             string[] archivos;
-            string[] splitter;
+            string[] sTablas;
             string sRazonSocial = "";
             string sConsulta = "";
             int i;
@@ -241,70 +241,70 @@ namespace RetailOneExportadorDatos
                     case "2007":
                         if (sRazonSocial.Equals("Manufacturas de Calzado Fino S.A de C.V."))
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OITM", "OITW" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OITM", "OITW" };
                             archivos = new string[5];
                         }
                         else
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OITM", "OITW" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OITM", "OITW" };
                             archivos = new string[6];
                         }
                         break;
                     case "8.8":
                         if (sRazonSocial.Equals("Manufacturas de Calzado Fino S.A de C.V."))
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
                             archivos = new string[9];
                         }
                         else
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
                             archivos = new string[10];
                         }
                         break;
                     case "9":
                         if (sRazonSocial.Equals("Manufacturas de Calzado Fino S.A de C.V."))
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OBCD", "OUOM", "UGP1", "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OBCD", "OUOM", "UGP1", "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" };
                             archivos = new string[19];
                         }
                         else
                         {
-							splitter = new string[] { "@SO1_01PALABRACLAVE", "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OBCD", "OUOM", "UGP1", "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" };
+							sTablas = new string[] { "@SO1_01PALABRACLAVE", "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OBCD", "OUOM", "UGP1", "ITM9", "ITM12", "OBSL", "OITW", "OSRQ", "OBTQ", "OBIN", "OBBQ", "OSBQ", "OIBQ" };
                             archivos = new string[21];
                         }
                         break;
                     default:
                         if (sRazonSocial.Equals("Manufacturas de Calzado Fino S.A de C.V."))
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
                             archivos = new string[9];
                         }
                         else
                         {
-                            splitter = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
+                            sTablas = new string[] { "@SO1_01SINONIMOARTI", "@SO1_01ARTICURESTAU", "OITT", "ITT1", "OSRN", "OBTN", "OITM", "OITW", "OSRQ", "OBTQ" };
                             archivos = new string[10];
                         }
                         break;
                 }
 
 
-                for (i = 0; i < splitter.Length; i++)
+                for (i = 0; i < sTablas.Length; i++)
                 {
-                    archivos[i] = sSucursal + "_" + splitter[i] + ".dat";
+                    archivos[i] = sSucursal + "_" + sTablas[i] + ".dat";
 
                     if (sTipoServidor.Equals("SQL"))
                     {
-                        sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] ";
+                        sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] ";
 
                         if (sVersion == "9")
                         {
 
-                            if (i < Array.IndexOf(splitter, "OITW"))
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                            if (i < Array.IndexOf(sTablas, "OITW"))
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
                                 sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
@@ -312,11 +312,11 @@ namespace RetailOneExportadorDatos
                         else if (sVersion == "2007")
                         {
 
-                            if (i < Array.IndexOf(splitter, "OITW"))
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                            if (i < Array.IndexOf(sTablas, "OITW"))
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
                                 sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
@@ -324,11 +324,11 @@ namespace RetailOneExportadorDatos
                         }
                         else
                         {
-                            if (i < Array.IndexOf(splitter, "OITW"))
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                            if (i < Array.IndexOf(sTablas, "OITW"))
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] \" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                             else
                             {
-                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
+                                sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')\" queryout \"" + sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\" -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
                                 sConsulta += " WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                             }
@@ -349,7 +349,7 @@ namespace RetailOneExportadorDatos
 
                         if (sVersion == "9")
                         {
-                            if (splitter[i] == "OBTN")
+                            if (sTablas[i] == "OBTN")
                             {
                                 sRazonSocial = ObtenerRazonSocial();
                                 if (sRazonSocial.Equals("Farma Gana, S.A. de C.V") || sRazonSocial.Equals("SYNERIA SA DE CV") ||
@@ -362,7 +362,7 @@ namespace RetailOneExportadorDatos
                                     sComando = "SELECT         * FROM           \"" + sBaseDatos + "\"" + ".\"OBTN\" A";
                                 }
                             }
-                            else if (splitter[i] == "OBTQ")
+                            else if (sTablas[i] == "OBTQ")
                             {
                                 sComando = "SELECT * FROM       \"" + sBaseDatos + "\".\"OBTQ\" A WHERE      A.\"WhsCode\" IN (" +
                                           "                                 SELECT  L.\"U_SO1_CODIGOALMACEN\"" +
@@ -370,10 +370,10 @@ namespace RetailOneExportadorDatos
                                           "                                  WHERE   L.\"Code\" = '" + sSucursal + "'" +
                                           "                                  AND L.\"U_SO1_ACTIVO\" = 'Y')";
                             }
-                            else if (i < Array.IndexOf(splitter, "OITW"))
-                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                            else if (i < Array.IndexOf(sTablas, "OITW"))
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + sTablas[i] + "\"" + " ";
                             else
-                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + sTablas[i] + "\"" + "" +
                                 " WHERE " + @"""WhsCode""" +
                                 " IN" +
                                 " (" +
@@ -384,10 +384,10 @@ namespace RetailOneExportadorDatos
                         }
                         else
                         {
-                            if (i < Array.IndexOf(splitter, "OITW"))
-                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                            if (i < Array.IndexOf(sTablas, "OITW"))
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + sTablas[i] + "\"" + " ";
                             else
-                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + "" +
+                                sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + sTablas[i] + "\"" + "" +
                                 " WHERE " + @"""WhsCode""" +
                                 " IN" +
                                 " (" +
@@ -408,15 +408,15 @@ namespace RetailOneExportadorDatos
 
                 if (sTipoServidor.Equals("SQL"))
                 {
-                    if (!GenerarScriptSQLExportarExistencias(sArchivoScriptCreate, sArchivoScriptDrop, splitter))
+                    if (!GenerarScriptSQLExportarExistencias(sArchivoScriptCreate, sArchivoScriptDrop, sTablas))
                         return false;
                 }
                 else
                 {
-                    if (!CrearScriptHANA(sArchivoScriptCreate, splitter))
+                    if (!CrearScriptHANA(sArchivoScriptCreate, sTablas))
                         return false;
 
-                    if (!CrearScriptEliminarTablaHANA(sArchivoScriptDrop, splitter))
+                    if (!CrearScriptEliminarTablaHANA(sArchivoScriptDrop, sTablas))
                         return false;
                 }
 
@@ -424,7 +424,7 @@ namespace RetailOneExportadorDatos
                 {
                     oPaquete.Password = "Retail1_Compresion";
                     oPaquete.UseZip64WhenSaving = Zip64Option.Always;
-                    for (i = 0; i < splitter.Length; i++)
+                    for (i = 0; i < sTablas.Length; i++)
                     {
                         if (i.Equals(0))
                         {
@@ -448,7 +448,7 @@ namespace RetailOneExportadorDatos
                 File.Delete(sArchivoScriptCreate);
                 File.Delete(sArchivoScriptDrop);
 
-                for (i = 0; i < splitter.Length; i++)
+                for (i = 0; i < sTablas.Length; i++)
                 {
                     File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]);
                 }
@@ -464,7 +464,7 @@ namespace RetailOneExportadorDatos
             finally
             {
                 archivos = null;
-                splitter = null;
+                sTablas = null;
             }
         }
      
@@ -3110,7 +3110,7 @@ namespace RetailOneExportadorDatos
         {
             string sComando, sArchivoScriptCreate, sArchivoScriptDrop, sConsulta;
             string[] archivos;
-            string[] splitter;
+            string[] sTablas;
             string idReplicacion = "";
             int i = 0;
 
@@ -3137,12 +3137,12 @@ namespace RetailOneExportadorDatos
 
                     if (oCatalogos.Tables["Catalogos"].Rows.Count > 0)
                     {
-                        splitter = new string[oCatalogos.Tables["Catalogos"].Rows.Count];
+                        sTablas = new string[oCatalogos.Tables["Catalogos"].Rows.Count];
                         archivos = new string[oCatalogos.Tables["Catalogos"].Rows.Count];
 
                         foreach (DataRow dw in oCatalogos.Tables["Catalogos"].Rows)
                         {
-                            splitter[i] = dw["Tabla"].ToString();
+                            sTablas[i] = dw["Tabla"].ToString();
                             i++;
                         }
                     }
@@ -3154,17 +3154,17 @@ namespace RetailOneExportadorDatos
                 }
 
                 i = 0;
-                for (i = 0; i < splitter.Length; i++)
+                for (i = 0; i < sTablas.Length; i++)
                 {
-                    archivos[i] = sSucursal + "_" + splitter[i] + ".dat";
+                    archivos[i] = sSucursal + "_" + sTablas[i] + ".dat";
 
                     if(sTipoServidor.Equals("SQL"))
                     {
-                        sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] \" queryout \"" +
-                                sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + splitter[i] + ".dat\"" +
+                        sComando = "\"SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] \" queryout \"" +
+                                sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + sTablas[i] + ".dat\"" +
                                             " -w -t\\t*@*\\t -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                        sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[" + splitter[i] + "] ";
+                        sConsulta = "SELECT * FROM [" + sBaseDatos + "]..[" + sTablas[i] + "] ";
 
 
                         // REPLICAR CATALOGOS DE SBO SM
@@ -3179,7 +3179,7 @@ namespace RetailOneExportadorDatos
                         if (File.Exists(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]))
                             File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]);
 
-                        sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + splitter[i] + "\"" + " ";
+                        sComando = @"SELECT * FROM " + "\"" + sBaseDatos + "\"" + "." + "\"" + sTablas[i] + "\"" + " ";
                         if (!CrearArchivoExportacionHANA(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i], sComando))
                             return false;
                     }
@@ -3198,8 +3198,8 @@ namespace RetailOneExportadorDatos
 
                     db = Serverinstance.Databases[sBaseDatos];
                     i = 0;
-                    sSmoTablas = new SqlSmoObject[splitter.Length];
-                    foreach (string sTabla in splitter)
+                    sSmoTablas = new SqlSmoObject[sTablas.Length];
+                    foreach (string sTabla in sTablas)
                     {
                         sSmoTablas[i] = db.Tables[sTabla];
                         i++;
@@ -3235,10 +3235,10 @@ namespace RetailOneExportadorDatos
                     scrp.Script(sSmoTablas);
                 }else
                 {
-                    if (!CrearScriptHANA(sArchivoScriptCreate, splitter))
+                    if (!CrearScriptHANA(sArchivoScriptCreate, sTablas))
                         return false;
 
-                    if (!CrearScriptEliminarTablaHANA(sArchivoScriptDrop, splitter))
+                    if (!CrearScriptEliminarTablaHANA(sArchivoScriptDrop, sTablas))
                         return false;
                 }
 
@@ -3246,7 +3246,7 @@ namespace RetailOneExportadorDatos
                 using (ZipFile oPaquete = new ZipFile())
                 {
                     oPaquete.Password = "Retail1_Compresion";
-                    for (i = 0; i < splitter.Length; i++)
+                    for (i = 0; i < sTablas.Length; i++)
                     {
                         if (i.Equals(0))
                         {
@@ -3270,7 +3270,7 @@ namespace RetailOneExportadorDatos
 
                 File.Delete(sArchivoScriptCreate);
                 File.Delete(sArchivoScriptDrop);
-                for (i = 0; i < splitter.Length; i++)
+                for (i = 0; i < sTablas.Length; i++)
                 {
                     File.Delete(sRutaServicioWeb + @"\Archivos temporales\" + archivos[i]);
                 }
@@ -3286,7 +3286,7 @@ namespace RetailOneExportadorDatos
             finally
             {
                 archivos = null;
-                splitter = null;
+                sTablas = null;
             }
         }
         #endregion
