@@ -1998,7 +1998,7 @@ namespace RetailOneExportadorDatos
 
         private string[,] RegresarTablasInstalacion()
         {            
-            int i, iVersion, iNumColumnas, iALTC;
+            int i, iVersion, iNumTablasSeriesLotes, iNumTablasTallaColor;
             int iNumTablasDescuento, iNumTablasArticulo, iNumTablasUbicacion, iNumTablasUnidades, iNumTablasContacto;
             string sTabla;
             string[,] sTablas;
@@ -2033,11 +2033,11 @@ namespace RetailOneExportadorDatos
                 if (iVersion == -1) return null;
                 if (iVersion >= 880000)
                 {
-                    iNumColumnas = 6; //NUMERO DE TABLAS ADICIONALES DE SERIES, LOTES Y CENTROS DE COSTO
+                    iNumTablasSeriesLotes = 6; //NUMERO DE TABLAS ADICIONALES DE SERIES, LOTES Y CENTROS DE COSTO
                 }
                 else
                 {
-                    iNumColumnas = 0;
+                    iNumTablasSeriesLotes = 0;
                 }
 
                 sError =  sError + "3" + Environment.NewLine;
@@ -2072,7 +2072,7 @@ namespace RetailOneExportadorDatos
                 {
                     if (ObtenerTablasTallaColor(out qTablasTallaColor))
                     {
-                        iALTC = qTablasTallaColor.Count;
+                        iNumTablasTallaColor = qTablasTallaColor.Count;
                     }
                     else
                     {
@@ -2081,7 +2081,7 @@ namespace RetailOneExportadorDatos
                     }
                 }
                 else
-                    iALTC = 0;
+                    iNumTablasTallaColor = 0;
 
                 sError =  sError + "5" + Environment.NewLine;
 
@@ -2106,11 +2106,11 @@ namespace RetailOneExportadorDatos
                      sError =  sError + "7" + Environment.NewLine;
                     if (sEstacionTrabajo != "")
                     {                        
-                        sTablas = new string[oDatos.Tables["Tablas"].Rows.Count + 6 + iNumColumnas + iALTC + iNumTablasDescuento + iNumTablasArticulo + iNumTablasUbicacion + iNumTablasUnidades + iNumTablasContacto, 3];
+                        sTablas = new string[oDatos.Tables["Tablas"].Rows.Count + 6 + iNumTablasSeriesLotes + iNumTablasTallaColor + iNumTablasDescuento + iNumTablasArticulo + iNumTablasUbicacion + iNumTablasUnidades + iNumTablasContacto, 3];
                     }
                     else
                     {                        
-                        sTablas = new string[oDatos.Tables["Tablas"].Rows.Count + 2 + iNumColumnas + iALTC + iNumTablasDescuento + iNumTablasArticulo + iNumTablasUbicacion + iNumTablasUnidades + iNumTablasContacto, 3];
+                        sTablas = new string[oDatos.Tables["Tablas"].Rows.Count + 2 + iNumTablasSeriesLotes + iNumTablasTallaColor + iNumTablasDescuento + iNumTablasArticulo + iNumTablasUbicacion + iNumTablasUnidades + iNumTablasContacto, 3];
                     }
                     
                     i = 0;
@@ -3367,7 +3367,7 @@ namespace RetailOneExportadorDatos
             Queue<string> qTablasTallaColor = new Queue<string>();
 
             int i, iVersion;
-            int iNumColVirtuales = 0;
+            int iNumTablasVirtuales = 0;
             string sConsulta, sIn;
             string[] sTablasUsuario;
             string[,] sTablasIntala;
@@ -3394,7 +3394,7 @@ namespace RetailOneExportadorDatos
                     {
                         if (s == "OSRN" || s == "OSRQ" || s == "OBTN" || s == "OBTQ")
                         {
-                            iNumColVirtuales++;
+                            iNumTablasVirtuales++;
                             qTablasInstala.Enqueue(s);
                         }
                     }
@@ -3436,7 +3436,7 @@ namespace RetailOneExportadorDatos
                     if (oDatos == null)
                         return null;
 
-                    sTablasIntala = new string[oDatos.Tables["Tablas"].Rows.Count + iNumColVirtuales, 3];
+                    sTablasIntala = new string[oDatos.Tables["Tablas"].Rows.Count + iNumTablasVirtuales, 3];
 
                     i = 0;
                     foreach (DataRow dr in oDatos.Tables["Tablas"].Rows)
@@ -3509,7 +3509,7 @@ namespace RetailOneExportadorDatos
                 }
 
                 // AGREGAR TABLAS VIRTUALES QUE NO ESTÁN EN LA TABLA DE INSTALACIÓN
-                if (iVersion >= 880000 && iNumColVirtuales > 0)
+                if (iVersion >= 880000 && iNumTablasVirtuales > 0)
                 {
                     foreach (string s in qTablasInstala)
                     {
