@@ -1357,11 +1357,11 @@ namespace RetailOneExportadorDatos
                             " AND A.SCHEMA_NAME=" + "'" + sBaseDatos + "' " +
                             " AND A.DEFAULT_VALUE<>''" +
                             " ORDER BY POSITION";
-                    oDatos = RegresarResultado(sConsulta, "Valores_Dafult");
+                    oDatos = RegresarResultado(sConsulta, "Valores_Default");
 
-                    if (oDatos != null && oDatos.Tables["Valores_Dafult"].Rows.Count > 0)
+                    if (oDatos != null && oDatos.Tables["Valores_Default"].Rows.Count > 0)
                     {
-                        foreach (DataRow dw in oDatos.Tables["Valores_Dafult"].Rows)
+                        foreach (DataRow dw in oDatos.Tables["Valores_Default"].Rows)
                         {
                             String sNombreConstraint = "DF_" + sTablas[i] + "_" + dw["NOMBRE_COLUMNA"].ToString();
 
@@ -3370,7 +3370,7 @@ namespace RetailOneExportadorDatos
             int iNumTablasVirtuales = 0;
             string sConsulta, sIn;
             string[] sTablasUsuario;
-            string[,] sTablasIntala;
+            string[,] sTablasInstala;
 
             try
             {
@@ -3436,26 +3436,26 @@ namespace RetailOneExportadorDatos
                     if (oDatos == null)
                         return null;
 
-                    sTablasIntala = new string[oDatos.Tables["Tablas"].Rows.Count + iNumTablasVirtuales, 3];
+                    sTablasInstala = new string[oDatos.Tables["Tablas"].Rows.Count + iNumTablasVirtuales, 3];
 
                     i = 0;
                     foreach (DataRow dr in oDatos.Tables["Tablas"].Rows)
                     {
-                        sTablasIntala[i, 0] = dr["TABLA"].ToString();
+                        sTablasInstala[i, 0] = dr["TABLA"].ToString();
                         if (dr["TABLA"].ToString() == "OWHS")
                         {
-                            sTablasIntala[i, 0] = "OWHS";
+                            sTablasInstala[i, 0] = "OWHS";
                             if (sTipoServidor.Equals("SQL"))
                             {
                                 // comando para exportar OWHS
-                                sTablasIntala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OWHS] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "' UNION SELECT WHSCODE FROM [" + sBaseDatos + "]..[OWHS] WHERE U_SO1_01ALMACENCOLEC = 'Y')" + "\" queryout \"" +
+                                sTablasInstala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OWHS] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "' UNION SELECT WHSCODE FROM [" + sBaseDatos + "]..[OWHS] WHERE U_SO1_01ALMACENCOLEC = 'Y')" + "\" queryout \"" +
                                 sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_OWHS.dat\"" + " -w -t\\t*@*\\t -k -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OWHS] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "' UNION SELECT WHSCODE FROM [" + sBaseDatos + "]..[OWHS] WHERE U_SO1_01ALMACENCOLEC = 'Y')";
+                                sTablasInstala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OWHS] WHERE WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" + sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "' UNION SELECT WHSCODE FROM [" + sBaseDatos + "]..[OWHS] WHERE U_SO1_01ALMACENCOLEC = 'Y')";
                             }
                             else
                             {
-                                sTablasIntala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\""+".OWHS WHERE " + @"""WhsCode""" + " IN (SELECT U_SO1_CODIGOALMACEN FROM " + "\"" + sBaseDatos + "\"" + "." + @"""@SO1_01SUCURSALALMA"" WHERE U_SO1_ACTIVO = 'Y'" +
+                                sTablasInstala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\""+".OWHS WHERE " + @"""WhsCode""" + " IN (SELECT U_SO1_CODIGOALMACEN FROM " + "\"" + sBaseDatos + "\"" + "." + @"""@SO1_01SUCURSALALMA"" WHERE U_SO1_ACTIVO = 'Y'" +
                                 " AND " + @"""Code""" + " = '" +
                                 sSucursal + "' UNION SELECT " + @"""WhsCode""" + " FROM " + "\"" + sBaseDatos + "\"" +
                                 ".OWHS WHERE U_SO1_01ALMACENCOLEC = 'Y')";
@@ -3468,18 +3468,18 @@ namespace RetailOneExportadorDatos
                                 if (sTipoServidor.Equals("SQL"))
                                 {
                                     // comando para exportar la tabla completa
-                                    sTablasIntala[i, 1] =
+                                    sTablasInstala[i, 1] =
                                         "\"[" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "]\" out \"" +
                                         sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" +
                                         dr["TABLA"].ToString() +
                                         ".dat\" -w -t\\t*@*\\t -k -r\\n@*@\\n -U" +
                                         sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                                     
-                                    sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "]";
+                                    sTablasInstala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "]";
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] = "SELECT * FROM " +
+                                    sTablasInstala[i, 1] = "SELECT * FROM " +
                                         "\"" + sBaseDatos + "\"" + "." + "\"" + dr["TABLA"].ToString() + "\"" +  " ";
                                 }
                             }else
@@ -3487,17 +3487,17 @@ namespace RetailOneExportadorDatos
                                 if (sTipoServidor.Equals("SQL"))
                                 {
                                     // comando para exportar la tabla filtrada por sucursal
-                                    sTablasIntala[i, 1] =
+                                    sTablasInstala[i, 1] =
                                     "\"SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "] WHERE " + dr["CAMPO_SUCURSAL"].ToString() +
                                                         " = '" + sSucursal + "'\" queryout \"" +
                                     sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_" + dr["TABLA"].ToString() + ".dat\"" +
                                     " -w -t\\t*@*\\t -k -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                    sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "] WHERE " + dr["CAMPO_SUCURSAL"].ToString() + " = '" + sSucursal + "'";
+                                    sTablasInstala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[" + dr["TABLA"].ToString() + "] WHERE " + dr["CAMPO_SUCURSAL"].ToString() + " = '" + sSucursal + "'";
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] = "SELECT * FROM " +
+                                    sTablasInstala[i, 1] = "SELECT * FROM " +
                                         "\"" + sBaseDatos + "\"" + "." + "\"" + dr["TABLA"].ToString() + "\"" + " WHERE " + dr["CAMPO_SUCURSAL"].ToString() +
                                                         " = '" + sSucursal + "'";
                                 }
@@ -3516,26 +3516,26 @@ namespace RetailOneExportadorDatos
                         switch (s)
                         {
                             case "OSRN":
-                                sTablasIntala[i, 0] = "OSRN";
+                                sTablasInstala[i, 0] = "OSRN";
                                 if(sTipoServidor.Equals("SQL"))
                                 {
-                                    sTablasIntala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OSRN] \" queryout \"" +
+                                    sTablasInstala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OSRN] \" queryout \"" +
                                     sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_OSRN.dat\"" +
                                     " -w -t\\t*@*\\t -k -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                    sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OSRN] ";
+                                    sTablasInstala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OSRN] ";
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\"" + ".OSRN ";
+                                    sTablasInstala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\"" + ".OSRN ";
                                 }
 
                                 break;
                             case "OSRQ":
-                                sTablasIntala[i, 0] = "OSRQ";
+                                sTablasInstala[i, 0] = "OSRQ";
                                 if(sTipoServidor.Equals("SQL"))
                                 {
-                                    sTablasIntala[i, 1] =
+                                    sTablasInstala[i, 1] =
                                     "\"SELECT A.*, B.LOCATION U_SO1_01CADENAR1 FROM [" + sBaseDatos + "]..[OSRQ]" +
                                     " A JOIN [" + sBaseDatos + "]..[OSRN] B ON " +
                                     "(A.MDABSENTRY = B.ABSENTRY)" +
@@ -3546,13 +3546,13 @@ namespace RetailOneExportadorDatos
                                     "_OSRQ.dat\" -w -t\\t*@*\\t -k -r\\n@*@\\n -U" +
                                     sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                    sTablasIntala[i, 2] = "SELECT A.*, B.LOCATION U_SO1_01CADENAR1 FROM [" + sBaseDatos + "]..[OSRQ] A JOIN [" + sBaseDatos + "]..[OSRN] B ON (A.MDABSENTRY = B.ABSENTRY)" +
+                                    sTablasInstala[i, 2] = "SELECT A.*, B.LOCATION U_SO1_01CADENAR1 FROM [" + sBaseDatos + "]..[OSRQ] A JOIN [" + sBaseDatos + "]..[OSRN] B ON (A.MDABSENTRY = B.ABSENTRY)" +
                                         " WHERE A.WHSCODE IN (SELECT U_SO1_CODIGOALMACEN FROM [" +
                                     sBaseDatos + "]..[@SO1_01SUCURSALALMA] WHERE U_SO1_ACTIVO = 'Y' AND CODE = '" + sSucursal + "')";
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] = "SELECT A.*, B.\"Location\" U_SO1_01CADENAR1 FROM " +
+                                    sTablasInstala[i, 1] = "SELECT A.*, B.\"Location\" U_SO1_01CADENAR1 FROM " +
                                         "\"" + sBaseDatos + "\"" + ".OSRQ A JOIN \"" + sBaseDatos + "\"" +
                                         ".OSRN B ON (A.\"MdAbsEntry\" = B.\"AbsEntry\")" +
                                         " WHERE A.\"WhsCode\" IN " +
@@ -3564,25 +3564,25 @@ namespace RetailOneExportadorDatos
                                 }
                                 break;
                             case "OBTN":
-                                sTablasIntala[i, 0] = "OBTN";
+                                sTablasInstala[i, 0] = "OBTN";
                                 if(sTipoServidor.Equals("SQL"))
                                 {
-                                    sTablasIntala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OBTN] \" queryout \"" +
+                                    sTablasInstala[i, 1] = "\"SELECT * FROM [" + sBaseDatos + "]..[OBTN] \" queryout \"" +
                                     sRutaServicioWeb + @"\Archivos temporales\" + sSucursal + "_OBTN.dat\"" +
                                     " -w -t\\t*@*\\t -k -r\\n@*@\\n -U" + sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
                                     
-                                    sTablasIntala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OBTN] ";
+                                    sTablasInstala[i, 2] = "SELECT * FROM [" + sBaseDatos + "]..[OBTN] ";
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\"" + ".OBTN ";
+                                    sTablasInstala[i, 1] = "SELECT * FROM " + "\"" + sBaseDatos + "\"" + ".OBTN ";
                                 }
                                 break;
                             case "OBTQ":
-                                sTablasIntala[i, 0] = "OBTQ";
+                                sTablasInstala[i, 0] = "OBTQ";
                                 if(sTipoServidor.Equals("SQL"))
                                 {
-                                    sTablasIntala[i, 1] =
+                                    sTablasInstala[i, 1] =
                                     "\"SELECT A.*, B.DISTNUMBER U_SO1_01CADENAR1" +
                                     " FROM [" + sBaseDatos + "]..[OBTQ] A JOIN [" + sBaseDatos + "]..[OBTN] B ON " +
                                     "(A.MDABSENTRY = B.ABSENTRY)" +
@@ -3593,7 +3593,7 @@ namespace RetailOneExportadorDatos
                                     "_OBTQ.dat\" -w -t\\t*@*\\t -k -r\\n@*@\\n -U" +
                                     sUsuarioBD + " -P" + sContraseñaBD + " -S" + sServidor;
 
-                                    sTablasIntala[i, 2] = "SELECT A.*, B.DISTNUMBER U_SO1_01CADENAR1 FROM [" +
+                                    sTablasInstala[i, 2] = "SELECT A.*, B.DISTNUMBER U_SO1_01CADENAR1 FROM [" +
                                         sBaseDatos + "]..[OBTQ] A " +
                                         "JOIN [" + sBaseDatos + "]..[OBTN] " +
                                         "B ON (A.MDABSENTRY = B.ABSENTRY) WHERE A.WHSCODE IN " +
@@ -3605,7 +3605,7 @@ namespace RetailOneExportadorDatos
                                 }
                                 else
                                 {
-                                    sTablasIntala[i, 1] =
+                                    sTablasInstala[i, 1] =
                                     "SELECT A.*, B.\"DistNumber\" U_SO1_01CADENAR1" +
                                     " FROM " + "\"" + sBaseDatos + "\"" + ".OBTQ A JOIN \"" + sBaseDatos + "\"" + ".OBTN B ON (A.\"MdAbsEntry\" = B.\"AbsEntry\")" +
                                     " WHERE A.\"WhsCode\" IN " +
@@ -3623,7 +3623,7 @@ namespace RetailOneExportadorDatos
                     }
                 }
 
-                return sTablasIntala;
+                return sTablasInstala;
 
             }
             catch (Exception ex)
@@ -3633,7 +3633,7 @@ namespace RetailOneExportadorDatos
             }
             finally
             {
-                sTablasIntala = null;
+                sTablasInstala = null;
                 sTablasUsuario = null;
                 qTablasInstala = null;
             }
