@@ -1683,7 +1683,7 @@ namespace RetailOneExportadorDatos
             DataSet oDatos;            
             DateTime dCalendario = DateTime.Now; ;  // Establece una fecha mínima aceptable en SBO
             System.IO.StreamWriter file = null;
-            System.Globalization.CultureInfo usCulture = null;
+            System.Globalization.CultureInfo mxCulture = null;
 
             try
             {
@@ -1694,7 +1694,7 @@ namespace RetailOneExportadorDatos
                 if(!bCalendarioArabe){
                     dCalendario = DateTime.ParseExact("19000101", "yyyyMMdd", null); 
                 }else{
-                    usCulture = new System.Globalization.CultureInfo("es-MX");
+                    mxCulture = new System.Globalization.CultureInfo("es-MX");
                 }
 
                 // Si el servidor no es SQL, se aplica la sintaxis para tines de HANA
@@ -1727,7 +1727,7 @@ namespace RetailOneExportadorDatos
                                             if(!bCalendarioArabe){
                                                 file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDateTime(c.GetValue(idxCol)).CompareTo(dCalendario) <= 0 ? "19000101" : Convert.ToDateTime(c.GetValue(idxCol)).ToString("yyyyMMdd")) + (iCol != 0 ? "\t*@*\t" : ""));
                                             }else{
-                                                file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDateTime(c.GetValue(idxCol)).ToString("yyyyMMdd", usCulture) ) + (iCol != 0 ? "\t*@*\t" : ""));
+                                                file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDateTime(c.GetValue(idxCol)).ToString("yyyyMMdd", mxCulture) ) + (iCol != 0 ? "\t*@*\t" : ""));
                                             }
                                             break;
                                         case "Double":
@@ -2897,14 +2897,14 @@ namespace RetailOneExportadorDatos
                 {
                     using (SqlConnection oConexion = new SqlConnection("Data Source = " + sServidor + ";Initial Catalog = " + sBaseDatos + "; user id = " + sUsuarioBD + ";password = " + sContraseñaBD))
                     {
-                        using (SqlCommand cmdReturnOperator3 = new SqlCommand(sConsulta, oConexion))
+                        using (SqlCommand oComando = new SqlCommand(sConsulta, oConexion))
                         {
 
-                            cmdReturnOperator3.CommandType = CommandType.Text;
-                            cmdReturnOperator3.CommandTimeout = 1200;
-                            cmdReturnOperator3.CommandText = sConsulta;
+                            oComando.CommandType = CommandType.Text;
+                            oComando.CommandTimeout = 1200;
+                            oComando.CommandText = sConsulta;
 
-                            oAdapter = new SqlDataAdapter(cmdReturnOperator3);
+                            oAdapter = new SqlDataAdapter(oComando);
 
                             oAdapter.Fill(oDatos, sTabla);
                         }
@@ -2942,7 +2942,7 @@ namespace RetailOneExportadorDatos
         public bool GenerarScriptTablas()
         {
             int i, iVersion;
-            char[] d = { ',' };
+            char[] cSeparador = { ',' };
             string sCadenaConexion;
             string[] sTablasInstala = null;
             Queue<string> qTablas = new Queue<string>();
@@ -2960,7 +2960,7 @@ namespace RetailOneExportadorDatos
 
                 if (!string.IsNullOrEmpty(sEstacionTrabajo))
                 {
-                    sTablasInstala = sEstacionTrabajo.Split(d);
+                    sTablasInstala = sEstacionTrabajo.Split(cSeparador);
                 }
                 else
                 {
@@ -3362,7 +3362,7 @@ namespace RetailOneExportadorDatos
 
         private string[,] RegresarTablasInstalacionEspecificas()
         {
-            char[] d = { ',' };
+            char[] cSeparador = { ',' };
             Queue<string> qTablasInstala = new Queue<string>();
             Queue<string> qTablasTallaColor = new Queue<string>();
 
@@ -3385,7 +3385,7 @@ namespace RetailOneExportadorDatos
                 
                 if (iVersion == -1) return null;
 
-                sTablasUsuario = sEstacionTrabajo.Split(d);
+                sTablasUsuario = sEstacionTrabajo.Split(cSeparador);
 
                 // ASIGNAR TABLAS VIRTUALES QUE NO ESTÁN EN LA TABLA DE INSTALACIÓN
                 foreach (string s in sTablasUsuario)
