@@ -1053,7 +1053,7 @@ namespace RetailOneExportadorDatos
             // GENERAR SCRIPT PARA LA CREACIÓN DE LAS TABLAS
             string sScriptTabla = "";
             string sConsulta = "";
-            int i, j;
+            int i;
             DataSet oDatos = null;
 
             try
@@ -1319,7 +1319,6 @@ namespace RetailOneExportadorDatos
                 sScriptTabla = "";
                 sConsulta = "";
                 i = 0;
-                j = 0;
                 oDatos = null;
             }
 
@@ -1677,11 +1676,9 @@ namespace RetailOneExportadorDatos
 		
 		private bool CrearArchivoExportacionHANA(string sArchivo, string sConsulta)
         {
-            string sBitacora = "";
             int iCol;
                         
-            DataSet oDatos;            
-            DateTime dCalendario = DateTime.Now; ;  // Establece una fecha mínima aceptable en SBO
+            DateTime dCalendario = DateTime.Now;  // Establece una fecha mínima aceptable en SBO
             System.IO.StreamWriter file = null;
             System.Globalization.CultureInfo mxCulture = null;
 
@@ -1714,33 +1711,32 @@ namespace RetailOneExportadorDatos
                             while (dr.Read())
                             {
                                 iCol = dr.FieldCount; // Se toma la segunda variable idCol como referencia de las columnas contenidas en la consulta que devuelve DataReader, pues la primera (idxCol) se incrementa conforme se lee cada una de las columnas en el SELECT
-                                IDataRecord c = (IDataRecord)dr;
 
                                 for (int idxCol = 0; idxCol < dr.FieldCount; idxCol++)
                                 {
                                     iCol--; // Se le va restando 1 porque las columnas en el DataReader cuentan desde el 0 y en el DataSet se toman a partir del 1                                                                                                                                
-                                    switch (c.GetFieldType(idxCol).Name)
+                                    switch (dr.GetFieldType(idxCol).Name)
                                     {
                                         case "DateTime":
                                             // Si no tiene el calendario arabe, establecemos la fecha que necesitemos, al no existir debemos de dar formato a la fecha, ya que la fecha
 
                                             if(!bCalendarioArabe){
-                                                file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDateTime(c.GetValue(idxCol)).CompareTo(dCalendario) <= 0 ? "19000101" : Convert.ToDateTime(c.GetValue(idxCol)).ToString("yyyyMMdd")) + (iCol != 0 ? "\t*@*\t" : ""));
+                                                file.Write((dr.IsDBNull(idxCol) ? "" : Convert.ToDateTime(dr.GetValue(idxCol)).CompareTo(dCalendario) <= 0 ? "19000101" : Convert.ToDateTime(dr.GetValue(idxCol)).ToString("yyyyMMdd")) + (iCol != 0 ? "\t*@*\t" : ""));
                                             }else{
-                                                file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDateTime(c.GetValue(idxCol)).ToString("yyyyMMdd", mxCulture) ) + (iCol != 0 ? "\t*@*\t" : ""));
+                                                file.Write((dr.IsDBNull(idxCol) ? "" : Convert.ToDateTime(dr.GetValue(idxCol)).ToString("yyyyMMdd", mxCulture) ) + (iCol != 0 ? "\t*@*\t" : ""));
                                             }
                                             break;
                                         case "Double":
-                                            file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDouble(c.GetValue(idxCol)).ToString().Replace(",", ".")) + (iCol != 0 ? "\t*@*\t" : "")); //Tipo Moneda
+                                            file.Write((dr.IsDBNull(idxCol) ? "" : Convert.ToDouble(dr.GetValue(idxCol)).ToString().Replace(",", ".")) + (iCol != 0 ? "\t*@*\t" : "")); //Tipo Moneda
                                             break;
                                         case "Decimal":
-                                            file.Write((c.IsDBNull(idxCol) ? "" : Convert.ToDecimal(c.GetValue(idxCol)).ToString().Replace(",", ".")) + (iCol != 0 ? "\t*@*\t" : "")); //Tipo Moneda 
+                                            file.Write((dr.IsDBNull(idxCol) ? "" : Convert.ToDecimal(dr.GetValue(idxCol)).ToString().Replace(",", ".")) + (iCol != 0 ? "\t*@*\t" : "")); //Tipo Moneda 
                                             break;
                                         case "Byte[]": //Columnas tipo blob, se envían en blanco (no hay posibilidad de serializarlo a otro tipo)
                                             file.Write(iCol != 0 ? "\t*@*\t" : "");
                                             break;
                                         default:
-                                            file.Write(c.GetValue(idxCol).ToString() + (iCol != 0 ? "\t*@*\t" : ""));
+                                            file.Write(dr.GetValue(idxCol).ToString() + (iCol != 0 ? "\t*@*\t" : ""));
                                             break;
                                     }                                    
                                 }
@@ -1764,9 +1760,7 @@ namespace RetailOneExportadorDatos
             finally
             {
                 sConsulta = "";
-                sBitacora = "";
                 iCol = 0;
-                oDatos = null;
                 if (file != null) file.Close();
                 file = null;
             }
@@ -3111,7 +3105,6 @@ namespace RetailOneExportadorDatos
             string sComando, sArchivoScriptCreate, sArchivoScriptDrop, sConsulta;
             string[] archivos;
             string[] sTablas;
-            string idReplicacion = "";
             int i = 0;
 
             Server Serverinstance;
@@ -3279,7 +3272,7 @@ namespace RetailOneExportadorDatos
             }
             catch (Exception ex)
             {
-                sError = ex.ToString() + idReplicacion + sVersion + Environment.NewLine +
+                sError = ex.ToString() + sVersion + Environment.NewLine +
                     sRutaServicioWeb + "\\bcp.exe";
                 return false;
             }
